@@ -191,6 +191,10 @@ public class AnalyticsManager : MonoBehaviour
 
     public static void LogFirebaseEvent(List<AnalyticEventParamNames.EventParams> multipleEventParams, bool fireImmediate = false)
     {
+        for (int i = 0; i < multipleEventParams.Count; i++)
+        {
+            LogFireBaseEvent(multipleEventParams[i], fireImmediate && i == multipleEventParams.Count - 1);
+        }
     }
 
     public static void LogFireBaseEvent(AnalyticEventParamNames.EventParams eventParams, bool fireImmediate = false)

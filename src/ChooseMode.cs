@@ -37,6 +37,16 @@ public class ChooseMode : MonoBehaviour
     // Use this for initialization
     void Start ()
 	{
+        // First launch: sub-mode 1 and its first level of each mode are open; the rest is bought or won.
+        if (PlayerPrefs.GetInt("1SubMode1") == 0)
+        {
+            for (int m = 1; m < 4; m++)
+            {
+                PlayerPrefs.SetInt(m + "SubMode1", 1);
+                PlayerPrefs.SetInt(m + "SubMode1UnlockLevel", 1);
+            }
+        }
+
         List<int> allGamesInt = new List<int>();
 		for (int i = 0; i < AnalyticsManager.instance.gameURL.gameURL.Count; i++)
 	    {

@@ -56,6 +56,7 @@ public class FirebaseInit : MonoBehaviour
             {
                 Debug.Log("FIREBASE TEST --> Firebase was inited");
                 AnalyticsManager.IsFirebaseInitied = true;
+                AnalyticsManager.FireFireBaseInitedAction();
                 Firebase.FirebaseApp app = Firebase.FirebaseApp.DefaultInstance;
             }
             else
