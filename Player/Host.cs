@@ -114,5 +114,11 @@ public static class Host
         Console.WriteLine("canvases: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).Select(c => c.name)));
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             Console.WriteLine(text.name + ": " + text.text);
+        // What has no text: where the car is, the rewind slider, and the colours of what is drawn.
+        if (PlayerCar() != null) Console.WriteLine("car: " + PlayerCar().transform.position + " yaw " + PlayerCar().transform.eulerAngles.y.ToString("F0"));
+        foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+            Console.WriteLine(slider.name + ": " + slider.value + " of " + slider.minValue + " to " + slider.maxValue);
+        foreach (Renderer renderer in UnityEngine.Object.FindObjectsOfType<Renderer>())
+            Console.WriteLine(renderer.name + ": " + renderer.material.color + (renderer.GetComponent<AutoTransparent>() ? " (see-through)" : ""));
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.Networking
 {
     internal static class StandInWeb
     {
-        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
         internal static Task<byte[]> Fetch(string url)
         {
@@ -70,14 +70,13 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation(this);
         }
 
+        /// <summary>The frame waits for the answer: a request is done in the frame after it is sent.</summary>
         internal bool Finished()
         {
-            if (finished || !fetch.IsCompleted) return finished;
+            if (finished) return true;
             finished = true;
-            if (fetch.IsFaulted)
-                error = fetch.Exception.InnerException.Message;
-            else
-                downloadHandler.Receive(fetch.Result);
+            try { downloadHandler.Receive(fetch.GetAwaiter().GetResult()); }
+            catch (Exception e) { error = e.Message; }
             return true;
         }
 
