@@ -143,7 +143,11 @@ namespace UnityEngine
         /// <summary>Starts afresh, as a new install: no objects, no prefs, time and scene at zero.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToList()) g.destroyed = true;
+            foreach (GameObject g in objects)
+            {
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); deferred.Clear();
             pressed.Clear(); Input.down.Clear();
             frame = 0; time = 0; building = false;
