@@ -35,7 +35,7 @@ public static class Play
         EngineHost.Reset();
         AnalyticsManager.FireFireBaseInitedAction();
         AnalyticsManager.IsFirebaseInitied = false;
-        AnalyticsManager.SessionCount = AnalyticsManager.InstallDays = AnalyticsManager.GameplayCount = 0;
+        AnalyticsManager.SessionCount = AnalyticsManager.InstallDays = AnalyticsManager.GameplayCount = AnalyticsManager.ConsecutiveDaysPlayed = 0;
         ChooseMode.ModeSelectNo = 1;
         Log.Clear();
         Host.Start();
