@@ -77,6 +77,7 @@ namespace UnityEngine.Networking
             finished = true;
             try { downloadHandler.Receive(fetch.GetAwaiter().GetResult()); }
             catch (Exception e) { error = e.Message; }
+            Console.WriteLine("web: " + url + " -> " + (error ?? "ok"));
             return true;
         }
 
