@@ -95,7 +95,7 @@ public partial class AICarDriving : MonoBehaviour
 
         for (int i = 0; i < PathTransform.Length; i++)
         {
-            if (PathTransform[i] != this.transform)
+            if (PathTransform[i] != PathGroup)
                 Path.Add(PathTransform[i]);
         }
     }

@@ -67,6 +67,7 @@ public class DrivingRuleTests
         Play.ToLevel();
         AICarDriving ai = Play.Find<AICarDriving>();
         Play.Run("enter StartCar");
+        Assert.DoesNotContain(ai.PathGroup, ai.Path);
         int last = ai.Path.Count - 1;
         ai.transform.position = ai.Path[last].position + new Vector3(0, 0, -1);
         ai.currentObj = last;
