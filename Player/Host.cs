@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -114,7 +115,9 @@ public static class Host
         Console.WriteLine("canvases: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).Select(c => c.name)));
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             Console.WriteLine(text.name + ": " + text.text);
-        // What has no text: where the car is, the rewind slider, and the colours of what is drawn.
+        // What has no text: where the car is, the rewind slider, the colours of what is drawn and the products offered.
+        foreach (IAPButton button in UnityEngine.Object.FindObjectsOfType<IAPButton>().Where(b => b.productId != ""))
+            Console.WriteLine(button.name + ": " + button.productId);
         if (PlayerCar() != null) Console.WriteLine("car: " + PlayerCar().transform.position + " yaw " + PlayerCar().transform.eulerAngles.y.ToString("F0"));
         foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
             Console.WriteLine(slider.name + ": " + slider.value + " of " + slider.minValue + " to " + slider.maxValue);
