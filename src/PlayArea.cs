@@ -35,6 +35,7 @@ public class PlayArea : MonoBehaviour
 
     private int OneTimeRewind = 1;
     private bool ShowAdd = true;
+    private bool LevelRaised = false;
 
     public RawImage[] PlayAreaStars;
 
@@ -484,7 +485,7 @@ public class PlayArea : MonoBehaviour
         int gwMS = gameWinTargetTime.Milliseconds / 10;
         GameWinTargetTimeTxt.text = gWMin.ToString("00") + ":" + gwSec.ToString("00") + "." + gwMS.ToString("00");
         LevelUpValueSet();
-        AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapWin, (PlayerPrefs.GetInt("Level") - 1).ToString(), false);
+        AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapWin, (PlayerPrefs.GetInt("Level") - (LevelRaised ? 1 : 0)).ToString(), false);
         AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapWinTime, GameWinTargetTimeTxt.text, false);
         AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapWinScore, GameWinScoreTxt.text, false);
         AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapWinStar, star.ToString(), true);
@@ -514,6 +515,7 @@ public class PlayArea : MonoBehaviour
         if (PlayerPrefs.GetInt("Level") < 10)
         {
             PlayerPrefs.SetInt("Level", PlayerPrefs.GetInt("Level") + 1);
+            LevelRaised = true;
         }
         string key = (PlayerPrefs.GetInt("Mode") + "SubMode" + PlayerPrefs.GetInt("SubMode") + "UnlockLevel");
 
@@ -526,7 +528,7 @@ public class PlayArea : MonoBehaviour
     public void RetryClick()
     {
         BTPlay();
-        if (PlayerPrefs.GetInt("Level") < 10)
+        if (LevelRaised)
         {
             PlayerPrefs.SetInt("Level", PlayerPrefs.GetInt("Level") - 1);
         }
@@ -688,6 +690,7 @@ public class PlayArea : MonoBehaviour
     {
         BTPlay();
         PauseAlert.enabled = false;
+        CancelInvoke("TimeZero");
         Time.timeScale = 1;
         AudioListener.volume = 1;
         AnalyticsManager.LogFireBaseEvent(AnalyticEventParamNames.ScreenButtonTapPlayArea, "Resume", true);

@@ -252,6 +252,11 @@ namespace UnityEngine
         {
             EngineHost.invokes.Add((this, methodName, EngineHost.time + time));
         }
+
+        public void CancelInvoke(string methodName)
+        {
+            EngineHost.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
+        }
     }
 
     public class ScriptableObject : Object

@@ -249,6 +249,8 @@ public class JobTests
         Assert.Equal(0f, AudioListener.volume);
         Play.Run("tap ResumeClick");
         Assert.Equal(1f, Time.timeScale);
+        Play.Run("tap PauseClick", "tap ResumeClick", "wait 0.4");
+        Assert.Equal(1f, Time.timeScale);
         Play.Run("tap HomeClick");
         Assert.Equal("ChooseMode", Play.Scene);
         Assert.True(Play.Find<ChooseMode>().ModeAlert.enabled);

@@ -71,6 +71,23 @@ public class LevelRuleTests
     }
 
     [Fact]
+    public void Retry_replays_the_level_played()
+    {
+        Play.ToMenu();
+        PlayerPrefs.SetInt("1SubMode1UnlockLevel", 10);
+        Select(1, 1, 9);
+        Play.Run("drive 30 30 180");
+        Play.Park();
+        Play.Run("tap RetryClick", "wait 4");
+        Assert.Equal("09", Area.MissionNo[0].text);
+        Play.Run("tap HomeClick", "wait 1");
+        Select(1, 1, 1);
+        Play.Run("hit Obstacle", "wait 2", "tap CloseRewindClick", "tap RetryClick", "wait 4");
+        Assert.Equal("01", Area.MissionNo[0].text);
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void The_last_level_stays_the_last_and_an_even_level_asks_for_a_rating()
     {
         Play.ToMenu();
@@ -78,6 +95,7 @@ public class LevelRuleTests
         Select(1, 1, 10);
         Play.Park();
         Assert.Equal(10, PlayerPrefs.GetInt("Level"));
+        Assert.True(Play.Logged("Analytics event level_win (levelNo=10,"));
         Assert.True(Area.RateUsAlert.enabled);
         Play.Run("tap RateLaterClick");
         Assert.False(Area.RateUsAlert.enabled);
