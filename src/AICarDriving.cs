@@ -116,6 +116,7 @@ public partial class AICarDriving : MonoBehaviour
         {
             if (CurrentLoop == Loop.No)
             {
+                currentObj = Path.Count - 1;
                 IsRunnable = false;
                 return;
             }
@@ -232,12 +233,15 @@ public partial class AICarDriving : MonoBehaviour
 
     IEnumerator AccidentCheck()
     {
-        yield return new WaitForSeconds(resetTime);
-        if (System.Math.Round(this.transform.position.x,2) == System.Math.Round(MyLastPosition.x,2) && System.Math.Round(this.transform.position.z,2) == System.Math.Round(MyLastPosition.z,2))
+        while (true)
         {
-            ResetMe();
+            yield return new WaitForSeconds(resetTime);
+            if (IsRunnable && System.Math.Round(this.transform.position.x,2) == System.Math.Round(MyLastPosition.x,2) && System.Math.Round(this.transform.position.z,2) == System.Math.Round(MyLastPosition.z,2))
+            {
+                ResetMe();
+            }
+            MyLastPosition = transform.position;
         }
-        MyLastPosition = transform.position;
     }
 
     public void brakeCar()

@@ -79,5 +79,8 @@ public class DrivingRuleTests
         Play.Run("wait 0.04");
         Assert.False(ai.IsRunnable);
         Assert.Equal(90000f, ai.WC[0].brakeTorque);
+        Play.Run("enter AICar", "exit AICar", "wait 0.04");
+        Assert.False(ai.IsRunnable);
+        Play.NoErrors();
     }
 }

@@ -294,6 +294,10 @@ public class JobTests
         Assert.True(ai.transform.eulerAngles.y > 30);
         Play.Run("wait 1.2");
         Assert.True(ai.transform.eulerAngles.y < 10);
+        Play.Run("wait 4");
+        Assert.True(ai.transform.eulerAngles.y > 30);
+        Play.Run("wait 1.2");
+        Assert.True(ai.transform.eulerAngles.y < 10);
         Assert.Equal(200, Play.Find<TimeKeeper_AI>().indexVal);
     }
 
