@@ -62,7 +62,7 @@ public class TimeKeeper : MonoBehaviour
             positionVal.Add(transform.position);
             rotationVal.Add(transform.eulerAngles);
             velocityVal.Add(rb.velocity);
-            if (indexVal < listLimit)
+            if (indexVal < listLimit && isRewinding == false)
             {
                 indexVal++;
             }

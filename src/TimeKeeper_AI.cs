@@ -75,7 +75,7 @@ public class TimeKeeper_AI : MonoBehaviour
             rotationVal.Add(transform.eulerAngles);
             velocityVal.Add(rb.velocity);
             current_objVal.Add(AICar.currentObj);
-            if (indexVal < listLimit)
+            if (indexVal < listLimit && isRewinding == false)
             {
                 indexVal++;
             }

@@ -29,6 +29,13 @@ public class DrivingRuleTests
         Assert.True(ai.transform.eulerAngles.y < crashYaw - 5);
         Play.Run("slide 5");
         Assert.Equal(0f, ai.transform.eulerAngles.y, 1);
+        TimeKeeper_AI keeper = Play.Find<TimeKeeper_AI>();
+        Play.Run("tap ResumeRewind", "wait 1");
+        keeper.rewindTill = keeper.indexVal / 2;
+        keeper.isRewinding = true;
+        Play.Run("wait 1");
+        Assert.True(keeper.isRecording);
+        Assert.False(keeper.isRewinding);
     }
 
     [Fact]
