@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Game.Model;
@@ -44,7 +45,9 @@ public class SheetTests
     [Fact]
     public void Header_names_are_normalised_and_empty_or_repeated_ones_skipped()
     {
-        Sheet sheet = Sync(ScriptableObject.CreateInstance<Capture>(), ("Levels", new[] { R("Game  Name", "Speed", "speed", "", "Score"), R("a", "1", "2", "x", "3") })).Sheets["Levels"];
+        var sheets = Sync(ScriptableObject.CreateInstance<Capture>(), ("Empty", new string[0][]), ("Levels", new[] { R("Game  Name", "Speed", "speed", "", "Score"), R("a", "1", "2", "x", "3") })).Sheets;
+        Assert.Empty(sheets["Empty"]);
+        Sheet sheet = sheets["Levels"];
         Row row = sheet.Single();
         Assert.Equal("a", row.ParseString("gamename"));
         Assert.Equal(1, row.ParseInt("SPEED"));
@@ -71,6 +74,8 @@ public class SheetTests
         Assert.Equal(0, row.ParseInt("Int", 9));
         Assert.Equal(9, row.ParseInt("Missing", 9));
         Assert.Equal(2.5f, row.ParseFloat("Float"));
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(2.5f, row.ParseFloat("Float")); } finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
         Assert.Equal(1.5f, row.ParseFloat("Missing", 1.5f));
         Assert.True(row.ParseBool("Bool"));
         Assert.False(row.ParseBool("Gap"));

@@ -5,6 +5,7 @@
  * or an empty string.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 using Google.GData.Client;
 using Google.GData.Spreadsheets;
@@ -86,7 +87,7 @@ namespace ZenroVex.Gdd
             var result = defaultValue;
             // As with ParseInt, text that cannot be parsed gives 0 rather than defaultValue.
             if (cell != null)
-                float.TryParse(cell, out result);
+                float.TryParse(cell, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
             return result;
         }
 

@@ -64,6 +64,8 @@ namespace ZenroVex.Gdd
                 maxRow = Mathf.Max(maxRow, (int)cellEntry.Row);
                 maxColomn = Mathf.Max(maxColomn, (int)cellEntry.Column);
             }
+            if (minRow > maxRow)
+                minRow = minColomn = 0;
 
             // The header row is left out of the row count. For example, cells spanning rows 1–5
             // and columns 1–3 give a 4 by 3 grid, where sheet row 3, column 2 goes to cells[1, 1].
