@@ -71,7 +71,7 @@ public class AnalyticsManager : MonoBehaviour
 				SetUserProperty("consec_days_played", ConsecutiveDaysPlayed);
 
 			}
-            else if (diff.Days > 1)
+            else if (diff.Days > 1 && lastPlayedDate != DateTime.MinValue)
             {
                 AnalyticsManager.DaysSinceLastPlay = diff.Days;
 				SetUserProperty("days_since_lastplay", DaysSinceLastPlay);
@@ -206,7 +206,6 @@ public class AnalyticsManager : MonoBehaviour
                 FirebaseAnalytics.LogEvent(currentEvent, listOfParams.ToArray());
                 listOfParams.Clear();
                 currentEvent = eventParams.EventName;
-                return;
             }
 
             if (eventParams is AnalyticEventParamNames.EventParamsInt)
@@ -225,6 +224,7 @@ public class AnalyticsManager : MonoBehaviour
             {
                 Debug.Log("Unknown event type");
             }
+            currentEvent = eventParams.EventName;
 
             if (fireImmediate)
             {

@@ -39,7 +39,8 @@ public class JobTests
         Assert.Equal(1, AnalyticsManager.SessionCount);
         Assert.True(Play.Logged("Analytics event app_open"));
         Assert.True(Play.Logged("Analytics user property session_count = 1"));
-        Assert.True(Play.Logged("Analytics event install_day (count=1, day_count=1)"));
+        Assert.True(Play.Logged("Analytics event session_count (count=1)"));
+        Assert.True(Play.Logged("Analytics event install_day (day_count=1)"));
         Assert.NotEqual("", PlayerPrefs.GetString("LastPlayed"));
     }
 
