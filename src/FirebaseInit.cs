@@ -27,6 +27,7 @@ public class FirebaseInit : MonoBehaviour
 
         if (www.error != null)
         {
+            www.Dispose();
             Debug.Log("Internet is not Connected");
             if (!noInternetPanel.activeSelf)
             {
@@ -37,6 +38,7 @@ public class FirebaseInit : MonoBehaviour
         }
         else
         {
+            www.Dispose();
             Debug.Log("Internet is Connected !");
             if (noInternetPanel.activeSelf)
             {
