@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One short test a job (shared/JOBS.md), driven through the Player as a person would.
-public class JobTests
+// One short test for each thing the game offers, driven through the Player as a person would.
+public class PlayerTests
 {
     static readonly Color Green = new Color32(104, 255, 0, 255);
 
