@@ -210,7 +210,7 @@ public class AnalyticsManager : MonoBehaviour
 
             if (eventParams is AnalyticEventParamNames.EventParamsInt)
             {
-                listOfParams.Add(new Parameter(eventParams.ParameterName, (int)((AnalyticEventParamNames.EventParamsInt) eventParams).Value));
+                listOfParams.Add(new Parameter(eventParams.ParameterName, ((AnalyticEventParamNames.EventParamsInt) eventParams).Value));
             }
             else if (eventParams is AnalyticEventParamNames.EventParamsString)
             {

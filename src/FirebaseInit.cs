@@ -73,7 +73,7 @@ public class FirebaseInit : MonoBehaviour
 
     IEnumerator loading()
     {
-        loadingTxt.text = loadingTxt.text = "LOADING";
+        loadingTxt.text = "LOADING";
         for (int i = 0; i < 3; i++)
         {
             loadingTxt.text = loadingTxt.text + ".";

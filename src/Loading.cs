@@ -235,7 +235,7 @@ public class Loading : MonoBehaviour {
     IEnumerator LoadingTextAnim(){
 
         //表示するテキストをLOADINGにする
-        loadingText.text = loadingText.text = "LOADING";
+        loadingText.text = "LOADING";
 
         int dotMaxCount = 3;//最大3つまでにしたいので
 

@@ -431,9 +431,6 @@ public class PlayArea : MonoBehaviour
         int star = 0;
         int score = 0;
 
-        int StarP1 = (int)TargetTime / 2;
-        int StarP2 = (int)TargetTime + StarP1;
-
         if (TimerCounter <= TargetTime)
         {
             star = 3;

@@ -47,7 +47,7 @@ namespace Game.Model
 
             // Only the first entry whose URL matches this link is removed. If no entry matches,
             // IndexOf returns -1 and the lists are left unchanged.
-            int index = Array.IndexOf(gameURL.ToArray(), "https://play.google.com/store/apps/details?id=com.zenvono.realcarparking3dgame");
+            int index = gameURL.IndexOf("https://play.google.com/store/apps/details?id=com.zenvono.realcarparking3dgame");
 
             if (index >= 0)
             {

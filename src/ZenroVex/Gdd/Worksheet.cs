@@ -18,10 +18,8 @@ namespace ZenroVex.Gdd
         public void Parse(WorksheetFeed feed)
         {
             var sheets = new Dictionary<string, Sheet>();
-            int index = 0;
             foreach (WorksheetEntry entry in feed.Entries)
             {
-                index++;
                 // Worksheet titles become dictionary keys, so a repeated title makes Add throw.
                 sheets.Add(entry.Title.Text, new Sheet(entry));
             }
