@@ -20,8 +20,8 @@ public class CarCamera : MonoBehaviour {
         foreach (Transform t in ALL_Cars){  t.gameObject.SetActive(false);}
         ALL_Cars[PlayerPrefs.GetInt("My_Car")].gameObject.SetActive(true);
         RCC_Camera.instance.SetTarget(ALL_Cars[PlayerPrefs.GetInt("My_Car")].gameObject);
-        GameObject z = GameObject.Find("All Audio Sources");
-        GetComponent<PlayArea>().CarSounds = z;
+        GameObject audioSources = GameObject.Find("All Audio Sources");
+        GetComponent<PlayArea>().CarSounds = audioSources;
         StartCoroutine("StartEngine");
         car = ALL_Cars[PlayerPrefs.GetInt("My_Car")];
         GetComponent<PlayArea>().PlayerController = car.GetComponent<RCC_CarControllerV3>();
@@ -33,10 +33,10 @@ public class CarCamera : MonoBehaviour {
         if (car.GetComponentInChildren<Camera>()){ car.GetComponentInChildren<Camera>().enabled = false; }
     }
     void CheckSound(){
-        GameObject z = GameObject.Find("ForSound");
-        if (z){
+        GameObject sound = GameObject.Find("ForSound");
+        if (sound){
             if(PlayerPrefs.GetInt("SoundImage1") == 0){ GetComponent<PlayArea>().CarSounds.SetActive(false); }
-            z.GetComponent<BGSound>().Stop_BG_Sound();
+            sound.GetComponent<BGSound>().Stop_BG_Sound();
         }
     }
 

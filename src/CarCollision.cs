@@ -38,15 +38,15 @@ public class CarCollision : MonoBehaviour {
                             if(PlayerPrefs.GetInt("TurnAround") == 0) {
                                 checkwheelhit = wheelColliderIndex;
                             }else if(PlayerPrefs.GetInt("TurnAround") > 0){
-                                int a = (int)transform.localEulerAngles.y;
-                                if (a > PlayerPrefs.GetInt("TurnAround") - 20 && a < PlayerPrefs.GetInt("TurnAround") + 20) {
+                                int heading = (int)transform.localEulerAngles.y;
+                                if (heading > PlayerPrefs.GetInt("TurnAround") - 20 && heading < PlayerPrefs.GetInt("TurnAround") + 20) {
                                     checkwheelhit = wheelColliderIndex;
                                 }else{
                                     TurnAround.enabled = true;
                                 }
                             }else if(PlayerPrefs.GetInt("TurnAround") < 0){
-                                int a = (int)transform.localEulerAngles.y;
-                                if ((a >= 330 && a <= 360) || (a >= 0 && a <= 30)) {
+                                int heading = (int)transform.localEulerAngles.y;
+                                if ((heading >= 330 && heading <= 360) || (heading >= 0 && heading <= 30)) {
                                     checkwheelhit = wheelColliderIndex;
                                 }else{
                                     TurnAround.enabled = true;

@@ -17,8 +17,8 @@ public class Loading : MonoBehaviour {
         int _mode = PlayerPrefs.GetInt("Mode");
         if (_mode == 1)
         {
-            int _data = PlayerPrefs.GetInt("Level");
-            if (_data == 1)      //0:Orange  1:Red  2:Yello
+            int _level = PlayerPrefs.GetInt("Level");
+            if (_level == 1)      //0:Orange  1:Red  2:Yello
             {
                 PlayerPrefs.SetInt("My_Car", 1);        //My Car
 
@@ -26,55 +26,55 @@ public class Loading : MonoBehaviour {
 
                 PlayerPrefs.SetInt("TurnAround", 0);    //0:Left 180:Forward 270:Right NA:Yes
             }
-            else if (_data == 2)
+            else if (_level == 2)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 33);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 3)
+            else if (_level == 3)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 34);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 4)
+            else if (_level == 4)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 50);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 5)
+            else if (_level == 5)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 55);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 6)
+            else if (_level == 6)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 50);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 7)
+            else if (_level == 7)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 45);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 8)
+            else if (_level == 8)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 65);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 9)
+            else if (_level == 9)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 50);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 10)
+            else if (_level == 10)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 55);
@@ -83,8 +83,8 @@ public class Loading : MonoBehaviour {
         }
         else if(_mode == 2)
         {
-            int _data = PlayerPrefs.GetInt("Level");
-            if (_data == 1)      //0:Orange  1:Red  2:Yello
+            int _level = PlayerPrefs.GetInt("Level");
+            if (_level == 1)      //0:Orange  1:Red  2:Yello
             {
                 PlayerPrefs.SetInt("My_Car", 1);        //My Car
 
@@ -92,56 +92,56 @@ public class Loading : MonoBehaviour {
 
                 PlayerPrefs.SetInt("TurnAround", 0);    //0:Left 180:Forward 270:Right NA:Yes
             }
-            else if (_data == 2)
+            else if (_level == 2)
             {
                 Debug.Log(2);
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 90);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 3)
+            else if (_level == 3)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 75);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 4)
+            else if (_level == 4)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 65);
                 PlayerPrefs.SetInt("TurnAround", -1);
             }
-            else if (_data == 5)
+            else if (_level == 5)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 130);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 6)
+            else if (_level == 6)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 75);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 7)
+            else if (_level == 7)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 75);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 8)
+            else if (_level == 8)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 50);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 9)
+            else if (_level == 9)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 63);
                 PlayerPrefs.SetInt("TurnAround", 270);
             }
-            else if (_data == 10)
+            else if (_level == 10)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 55);
@@ -151,8 +151,8 @@ public class Loading : MonoBehaviour {
 
         else if (_mode == 3)
         {
-            int _data = PlayerPrefs.GetInt("Level");
-            if (_data == 1)      //0:Orange  1:Red  2:Yello
+            int _level = PlayerPrefs.GetInt("Level");
+            if (_level == 1)      //0:Orange  1:Red  2:Yello
             {
                 PlayerPrefs.SetInt("My_Car", 2);        //My Car
 
@@ -160,55 +160,55 @@ public class Loading : MonoBehaviour {
 
                 PlayerPrefs.SetInt("TurnAround", 180);    //0:Left 180:Forward 270:Right NA:Yes
             }
-            else if (_data == 2)
+            else if (_level == 2)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 100);
                 PlayerPrefs.SetInt("TurnAround", 0);
             }
-            else if (_data == 3)
+            else if (_level == 3)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 150);
                 PlayerPrefs.SetInt("TurnAround", -1);
             }
-            else if (_data == 4)
+            else if (_level == 4)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 65);
                 PlayerPrefs.SetInt("TurnAround", -1);
             }
-            else if (_data == 5)
+            else if (_level == 5)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 90);
                 PlayerPrefs.SetInt("TurnAround", -1);
             }
-            else if (_data == 6)
+            else if (_level == 6)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 160);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 7)
+            else if (_level == 7)
             {
                 PlayerPrefs.SetInt("My_Car", 2);
                 PlayerPrefs.SetFloat("TargetTime", 180);
                 PlayerPrefs.SetInt("TurnAround", 270);
             }
-            else if (_data == 8)
+            else if (_level == 8)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 90);
                 PlayerPrefs.SetInt("TurnAround", 180);
             }
-            else if (_data == 9)
+            else if (_level == 9)
             {
                 PlayerPrefs.SetInt("My_Car", 1);
                 PlayerPrefs.SetFloat("TargetTime", 150);
                 PlayerPrefs.SetInt("TurnAround", -1);
             }
-            else if (_data == 10)
+            else if (_level == 10)
             {
                 PlayerPrefs.SetInt("My_Car", 0);
                 PlayerPrefs.SetFloat("TargetTime", 110);
